@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class RandomSpwanerB : MonoBehaviour {
+    public GameObject[] Obj;
+
+    // Start is called before the first frame update
+    private void Start() {
+        int ArrayLenght = Obj.Length;
+        if (ArrayLenght > 0) {
+            int RandomNumber = Random.Range(0, ArrayLenght);
+            // An empty Obj spawns nothing. The clone sits at this object's position but keeps the
+            // prefab's own rotation.
+            GameObject SpwanerObj = Instantiate(Obj[RandomNumber], gameObject.transform.position, Obj[RandomNumber].transform.rotation);
+        }
+    }
+}
