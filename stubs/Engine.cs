@@ -34,6 +34,7 @@ namespace UnityEngine {
 
         private static void Remove(GameObject destroyed) {
             destroyed.destroyed = true;
+            destroyed.components.ForEach(c => c.destroyed = true);
             Objects.Remove(destroyed);
             foreach (Transform child in destroyed.transform) {
                 Remove(child.gameObject);

@@ -158,7 +158,7 @@ public class JobTests {
         Assert.Equal(holder.transform, Clone("Debris").transform.parent);
         AssertAt(3f, 0f, 0f, Clone("Debris").transform.position);
         Assert.True(hp.TrueObject.activeSelf);
-        Assert.False(target);
+        Assert.False(hp);
     }
 
     [Fact]
