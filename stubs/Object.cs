@@ -43,11 +43,9 @@ namespace UnityEngine {
             foreach (Component component in original.components.Skip(1)) {
                 Component added = copy.Add((Component)Activator.CreateInstance(component.GetType()));
                 // The inspector's fields: public ones and [SerializeField] ones.
-                for (Type type = component.GetType(); type != typeof(MonoBehaviour) && type != typeof(Component); type = type.BaseType) {
-                    foreach (FieldInfo field in type.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly)) {
-                        if (field.IsPublic || field.IsDefined(typeof(SerializeField))) {
-                            field.SetValue(added, field.GetValue(component));
-                        }
+                foreach (FieldInfo field in component.GetType().GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)) {
+                    if (field.IsPublic || field.IsDefined(typeof(SerializeField))) {
+                        field.SetValue(added, field.GetValue(component));
                     }
                 }
             }

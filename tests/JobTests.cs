@@ -88,7 +88,6 @@ public class JobTests {
     public void RandomSpwaner_WithEmptyObj_SpawnsNothing() {
         RandomSpwaner spawner = new GameObject("Spawner").AddComponent<RandomSpwaner>();
         spawner.Obj = new GameObject[0];
-        Frames(1);
         spawner.OnClick();
         Assert.Single(PlayerLoop.Objects);
     }
