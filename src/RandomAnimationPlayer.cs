@@ -55,6 +55,7 @@ public class RandomAnimationPlayer : MonoBehaviour {
             // 再生
             if (FlagFade == false) {
                 animator.Play(randomAnimation);
+                yield return null; // 新しいステートは次のフレームから
                 // The wait is divided by the speed, so a 2 s state at speed 1.2 waits about 1.67
                 // s.
                 yield return new WaitForSeconds(animator.GetCurrentAnimatorStateInfo(0).length / SpeedMultiplier); // アニメーションの長さ分待機
@@ -62,7 +63,8 @@ public class RandomAnimationPlayer : MonoBehaviour {
                 // 遷移時間と遅延をランダムに設定
                 transitionTime = Random.Range(MinTransitionTime, MaxTransitionTime);
                 animator.CrossFade(randomAnimation, transitionTime);
-                yield return new WaitForSeconds(animator.GetCurrentAnimatorStateInfo(0).length / SpeedMultiplier); // アニメーションの長さ分待機
+                yield return null; // 遷移は次のフレームから、遷移中は遷移先のステート
+                yield return new WaitForSeconds((animator.IsInTransition(0) ? animator.GetNextAnimatorStateInfo(0) : animator.GetCurrentAnimatorStateInfo(0)).length / SpeedMultiplier); // アニメーションの長さ分待機
                 transitionDelay = Random.Range(MinTransitionDelay, MaxTransitionDelay);
                 yield return new WaitForSeconds(transitionDelay); // transitionDelay を待機
 

@@ -12,19 +12,21 @@ namespace UnityEngine {
         internal static int frame;
         internal static float time;
 
-        // One frame over the active objects: Start once before the first Update, Update, the
-        // coroutines, then the Destroys.
+        // One frame over the active objects: Start once before the first Update and Update for the
+        // enabled behaviours, the coroutines, the animators, then the Destroys.
         public static void Frame(float deltaTime) {
             Time.deltaTime = deltaTime;
             time += deltaTime;
             frame++;
-            List<MonoBehaviour> behaviours = Objects.Where(o => o.activeSelf).SelectMany(o => o.components).OfType<MonoBehaviour>().ToList();
-            foreach (MonoBehaviour behaviour in behaviours.Where(b => !b.started)) {
+            List<Component> components = Objects.Where(o => o.activeSelf).SelectMany(o => o.components).ToList();
+            List<MonoBehaviour> behaviours = components.OfType<MonoBehaviour>().ToList();
+            foreach (MonoBehaviour behaviour in behaviours.Where(b => b.enabled && !b.started)) {
                 behaviour.started = true;
                 behaviour.Send("Start");
             }
-            behaviours.ForEach(b => b.Send("Update"));
+            behaviours.Where(b => b.enabled).ToList().ForEach(b => b.Send("Update"));
             behaviours.ForEach(b => b.StepCoroutines());
+            components.OfType<Animator>().ToList().ForEach(a => a.Step(deltaTime));
             foreach (GameObject destroyed in destroying) {
                 destroyed.transform.Attach(null);
                 Remove(destroyed);
@@ -90,21 +92,49 @@ namespace UnityEngine {
         public float length;
     }
 
+    // Play and CrossFade take effect at the animator's step after the coroutines; a cross-fade
+    // then lasts its normalized part of the outgoing state's length.
     public class Animator : Component {
         public RuntimeAnimatorController runtimeAnimatorController;
         public float speed = 1f;
-        private AnimationClip state;
+        private AnimationClip state, next, asked;
+        private float fade, left;
 
         public void Play(string stateName) {
-            state = Array.Find(runtimeAnimatorController.animationClips, clip => clip.name == stateName);
+            CrossFade(stateName, 0f);
         }
 
         public void CrossFade(string stateName, float normalizedTransitionDuration) {
-            Play(stateName);
+            asked = Array.Find(runtimeAnimatorController.animationClips, clip => clip.name == stateName);
+            fade = normalizedTransitionDuration;
+        }
+
+        public bool IsInTransition(int layerIndex) {
+            return next != null;
         }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) {
             return new AnimatorStateInfo { length = state?.length ?? 0f };
+        }
+
+        public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) {
+            return new AnimatorStateInfo { length = next?.length ?? 0f };
+        }
+
+        internal void Step(float deltaTime) {
+            left -= deltaTime * speed;
+            if (left <= 0f && next != null) {
+                (state, next) = (next, null);
+            }
+            if (asked != null) {
+                left = fade * (state?.length ?? 0f);
+                if (left > 0f) {
+                    next = asked;
+                } else {
+                    state = asked;
+                }
+                asked = null;
+            }
         }
     }
 

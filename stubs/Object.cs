@@ -136,6 +136,8 @@ namespace UnityEngine {
         private readonly List<Routine> routines = new List<Routine>();
         internal bool started;
 
+        public bool enabled { get; set; } = true;
+
         // The first step runs at once; the next after a frame, or after WaitForSeconds' time.
         public void StartCoroutine(IEnumerator routine) {
             Routine added = new Routine { steps = routine };

@@ -37,11 +37,14 @@ public class JobTests {
     }
 
     [Theory]
-    [InlineData(false, 4)]
+    [InlineData(false, 3)]
     [InlineData(true, 2)]
     public void RandomAnimationPlayer_PlaysClipsAtRandomSpeedAndWaitsLengthOverSpeed(bool fade, int picks) {
         GameObject dancer = new GameObject("Dancer");
         Animator animator = dancer.AddComponent<Animator>();
+        animator.runtimeAnimatorController = new RuntimeAnimatorController { animationClips = new[] { new AnimationClip { name = "Idle", length = 3f } } };
+        animator.Play("Idle");
+        Frames(1);
         animator.runtimeAnimatorController = new RuntimeAnimatorController {
             animationClips = new[] { new AnimationClip { name = "Walk", length = 1f }, new AnimationClip { name = "Run", length = 1f } }
         };
@@ -50,7 +53,8 @@ public class JobTests {
         player.FlagFade = fade;
         player.MinTransitionDelay = player.MaxTransitionDelay = 0.5f;
 
-        // Each clip waits 1 s / 2; with fade 0.5 s more. Two seconds of frames.
+        // Each clip waits a frame for the new state, then 1 s / 2, not the 3 s / 2 of Idle; with
+        // fade 0.5 s more. Two seconds of frames.
         Frames(8);
 
         Assert.Equal(2f, animator.speed);
