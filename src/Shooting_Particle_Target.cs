@@ -45,6 +45,8 @@ public class Shooting_Particle_Target : MonoBehaviour {
             // 自分をDestroyさせるかどうか
             if (FlagDestroy) {
                 Destroy(gameObject);
+            } else {
+                enabled = false; // 一度だけ生成する
             }
         }
     }

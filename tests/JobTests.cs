@@ -138,8 +138,10 @@ public class JobTests {
         AssertAt(0f, 30f, 0f, sparks[0].transform.rotation.eulerAngles);
     }
 
-    [Fact]
-    public void ShootingTarget_AtZeroHitPoint_SpawnsActivatesAndDestroysItself() {
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void ShootingTarget_AtZeroHitPoint_SpawnsOnceActivatesAndDestroysItselfWithFlag(bool flagDestroy) {
         GameObject holder = new GameObject("Holder");
         GameObject target = new GameObject("Target");
         target.transform.SetParent(holder.transform);
@@ -147,6 +149,7 @@ public class JobTests {
         Shooting_Particle_Target hp = target.AddComponent<Shooting_Particle_Target>();
         hp.HitPoint = 10;
         hp.FlagChild = true;
+        hp.FlagDestroy = flagDestroy;
         hp.MakePrefabObject = new GameObject("Debris");
         hp.TrueObject = new GameObject("Next");
         hp.TrueObject.SetActive(false);
@@ -155,13 +158,13 @@ public class JobTests {
         Assert.False(hp.TrueObject.activeSelf);
 
         hp.HitPoint = -5;
-        Frames(1);
+        Frames(2);
 
         Assert.Equal(0, hp.HitPoint);
         Assert.Equal(holder.transform, Clone("Debris").transform.parent);
         AssertAt(3f, 0f, 0f, Clone("Debris").transform.position);
         Assert.True(hp.TrueObject.activeSelf);
-        Assert.False(hp);
+        Assert.Equal(flagDestroy, !hp);
     }
 
     [Fact]
