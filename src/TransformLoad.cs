@@ -8,9 +8,9 @@ using UnityEngine;
 public class TransformLoad : MonoBehaviour {
     public string filePath = "transformData.txt";
     public GameObject targetObject;
-    private string[] Line01;
-    private int Line01_Number;
-    private string[] Line02;
+    private string[] Lines;
+    private int LineIndex;
+    private string[] Values;
 
     // Start is called before the first frame update
     private void Start() {
@@ -24,13 +24,13 @@ public class TransformLoad : MonoBehaviour {
                 string text = System.IO.File.ReadAllText(filePath);
 
                 // 改行で分割
-                Line01 = text.Split('\n');
+                Lines = text.Split('\n');
 
                 // Lines are read in depth-first pre-order, the same walk TransformSave uses, so
                 // the hierarchy must match the saved one.
-                Line01_Number = 0;
+                LineIndex = 0;
 
-                subBB(targetObject.transform);
+                LoadTransform(targetObject.transform);
             } else {
                 Debug.LogError("File is not Exist.");
             }
@@ -40,24 +40,24 @@ public class TransformLoad : MonoBehaviour {
     }
 
 
-    private void subBB(Transform parent) {
+    private void LoadTransform(Transform parent) {
 
         Debug.Log("X");
 
-        Debug.Log(Line01_Number + " x " + Line01.Length);
+        Debug.Log(LineIndex + " x " + Lines.Length);
         // Once the lines run out, this node and its children are left unchanged.
-        if (Line01_Number < Line01.Length) {
+        if (LineIndex < Lines.Length) {
             Debug.Log("Y");
-            Debug.Log(Line01[Line01_Number]);
-            Line02 = Line01[Line01_Number].Split(',');
+            Debug.Log(Lines[LineIndex]);
+            Values = Lines[LineIndex].Split(',');
             // The counter advances before recursing, so each child reads the following line.
-            Line01_Number++;
-            parent.localPosition = new Vector3(float.Parse(Line02[0], CultureInfo.InvariantCulture), float.Parse(Line02[1], CultureInfo.InvariantCulture), float.Parse(Line02[2], CultureInfo.InvariantCulture));
-            parent.localEulerAngles = new Vector3(float.Parse(Line02[3], CultureInfo.InvariantCulture), float.Parse(Line02[4], CultureInfo.InvariantCulture), float.Parse(Line02[5], CultureInfo.InvariantCulture));
-            parent.localScale = new Vector3(float.Parse(Line02[6], CultureInfo.InvariantCulture), float.Parse(Line02[7], CultureInfo.InvariantCulture), float.Parse(Line02[8], CultureInfo.InvariantCulture));
+            LineIndex++;
+            parent.localPosition = new Vector3(float.Parse(Values[0], CultureInfo.InvariantCulture), float.Parse(Values[1], CultureInfo.InvariantCulture), float.Parse(Values[2], CultureInfo.InvariantCulture));
+            parent.localEulerAngles = new Vector3(float.Parse(Values[3], CultureInfo.InvariantCulture), float.Parse(Values[4], CultureInfo.InvariantCulture), float.Parse(Values[5], CultureInfo.InvariantCulture));
+            parent.localScale = new Vector3(float.Parse(Values[6], CultureInfo.InvariantCulture), float.Parse(Values[7], CultureInfo.InvariantCulture), float.Parse(Values[8], CultureInfo.InvariantCulture));
 
             foreach (Transform child in parent) {
-                subBB(child);
+                LoadTransform(child);
             }
         }
     }

@@ -10,16 +10,16 @@ public class TransformSave : MonoBehaviour {
     public GameObject targetObject;
     public bool FlagStart;
     public int WaitFrame = 1;
-    private bool Flag;
+    private bool FlagSaved;
 
     private void Update() {
-        // Skips WaitFrame Updates before saving, so 1 skips the first frame. Flag makes the
+        // Skips WaitFrame Updates before saving, so 1 skips the first frame. FlagSaved makes the
         // automatic save run only once.
         if (WaitFrame > 0) {
             WaitFrame--;
         } else {
-            if (FlagStart == true && Flag == false) {
-                Flag = true;
+            if (FlagStart == true && FlagSaved == false) {
+                FlagSaved = true;
                 subA();
             }
         }
@@ -32,13 +32,13 @@ public class TransformSave : MonoBehaviour {
                 // save would add to the previous lines.
                 System.IO.File.Delete(filePath);
             }
-            subAA(targetObject.transform);
+            SaveTransform(targetObject.transform);
         } else {
             Debug.LogError("Target object is not assigned.");
         }
     }
 
-    private void subAA(Transform parent) {
+    private void SaveTransform(Transform parent) {
         // The log shows world rotation, but the file stores localEulerAngles.
         Debug.Log($"Object: {parent.name}, localPosition: {parent.localPosition}, Rotation: {parent.rotation}, Scale: {parent.localScale}");
         string text = "";
@@ -59,7 +59,7 @@ public class TransformSave : MonoBehaviour {
         System.IO.File.AppendAllText(filePath, text);
 
         foreach (Transform child in parent) {
-            subAA(child);
+            SaveTransform(child);
         }
     }
 
