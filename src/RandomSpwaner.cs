@@ -33,16 +33,16 @@ public class RandomSpwaner : MonoBehaviour {
     }
 
     public void OnClick() {
-        int ArrayLenght = Obj.Length;
-        if (ArrayLenght > 0) {
+        int ArrayLength = Obj.Length;
+        if (ArrayLength > 0) {
             // Integer Random.Range excludes the max, so the index runs from 0 to Length-1.
-            int RandomNumber = Random.Range(0, ArrayLenght);
-            GameObject SpwanerObj = Instantiate(Obj[RandomNumber], pos, Quaternion.identity);
+            int RandomNumber = Random.Range(0, ArrayLength);
+            GameObject SpawnedObj = Instantiate(Obj[RandomNumber], pos, Quaternion.identity);
 
             // 親オブジェクトが指定されていれば親子関係を設定
             if (parentTransform != null) {
                 // SetParent keeps the world position, so pos stays the spawn point.
-                SpwanerObj.transform.SetParent(parentTransform);
+                SpawnedObj.transform.SetParent(parentTransform);
             }
         }
     }

@@ -5,12 +5,12 @@ public class RandomSpwanerB : MonoBehaviour {
 
     // Start is called before the first frame update
     private void Start() {
-        int ArrayLenght = Obj.Length;
-        if (ArrayLenght > 0) {
-            int RandomNumber = Random.Range(0, ArrayLenght);
+        int ArrayLength = Obj.Length;
+        if (ArrayLength > 0) {
+            int RandomNumber = Random.Range(0, ArrayLength);
             // An empty Obj spawns nothing. The clone sits at this object's position but keeps the
             // prefab's own rotation.
-            GameObject SpwanerObj = Instantiate(Obj[RandomNumber], gameObject.transform.position, Obj[RandomNumber].transform.rotation);
+            Instantiate(Obj[RandomNumber], gameObject.transform.position, Obj[RandomNumber].transform.rotation);
         }
     }
 }
