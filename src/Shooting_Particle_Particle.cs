@@ -58,7 +58,7 @@ public class Shooting_Particle_Particle : MonoBehaviour {
         Debug.Log("効果");
         if (obj.GetComponent<Shooting_Particle_Target>() && prefabObject != null) {
             // 位置、回転情報の取得
-            Vector3 pos = new Vector3(obj.gameObject.transform.position.x, obj.gameObject.transform.position.y, obj.gameObject.transform.position.z);
+            Vector3 pos = obj.transform.position;
             // Rebuilding from Euler angles gives the clone the target's world rotation.
             float x = obj.transform.rotation.eulerAngles.x;
             float y = obj.transform.rotation.eulerAngles.y;
@@ -69,13 +69,13 @@ public class Shooting_Particle_Particle : MonoBehaviour {
             }
 
             if (strParent.ToString() == "This") {
-                Instantiate(prefabObject, pos, Quaternion.Euler(x, y, z), obj.gameObject.transform); // クローン生成：親：このオブジェクト
+                Instantiate(prefabObject, pos, Quaternion.Euler(x, y, z), obj.transform); // クローン生成：親：このオブジェクト
             }
 
             // For a root-level target the parent is null, and the clone is placed at the scene
             // root.
             if (strParent.ToString() == "Parent") {
-                Instantiate(prefabObject, pos, Quaternion.Euler(x, y, z), obj.gameObject.transform.parent); // クローン生成：親：一つ上のオブジェクト
+                Instantiate(prefabObject, pos, Quaternion.Euler(x, y, z), obj.transform.parent); // クローン生成：親：一つ上のオブジェクト
             }
 
         }

@@ -24,7 +24,7 @@ public class Shooting_Particle_Target : MonoBehaviour {
             }
 
             // 破壊時に生成するオブジェクト
-            Vector3 pos = new Vector3(gameObject.transform.position.x, gameObject.transform.position.y, gameObject.transform.position.z);
+            Vector3 pos = transform.position;
             float x = transform.rotation.eulerAngles.x;
             float y = transform.rotation.eulerAngles.y;
             float z = transform.rotation.eulerAngles.z;

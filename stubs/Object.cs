@@ -67,7 +67,6 @@ namespace UnityEngine {
         }
 
         public bool activeSelf { get; internal set; }
-        public GameObject gameObject => this;
         public Transform transform => (Transform)components[0];
 
         public T GetComponent<T>() {
