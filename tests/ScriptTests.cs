@@ -5,11 +5,11 @@ using UnityEngine;
 using Xunit;
 
 // The scripts run as the host runs them: objects, inspector values, frames, messages and buttons.
-public class JobTests {
+public class ScriptTests {
     private readonly StringWriter log = new StringWriter();
     private readonly StringWriter errors = new StringWriter();
 
-    public JobTests() {
+    public ScriptTests() {
         PlayerLoop.Objects.Clear();
         System.Console.SetOut(log);
         System.Console.SetError(errors);
